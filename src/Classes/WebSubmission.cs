@@ -20,11 +20,13 @@ namespace WebUI.Classes
             if(string.IsNullOrEmpty(captchaResponse)) { return false; }
 
             string secret_key = ConfigurationManager.AppSettings["gcaptcha_secret_key"];
+            // Google's address unless gcaptcha_verify_url names another.
+            string verify_url = ConfigurationManager.AppSettings["gcaptcha_verify_url"] ?? "https://www.google.com/recaptcha/api/siteverify";
 
             WebClient wc = new WebClient();
             // Network or HTTP failures throw from DownloadString. They are not caught here, so
             // they reach the caller.
-            var json = wc.DownloadString(string.Format("https://www.google.com/recaptcha/api/siteverify?secret={0}&response={1}", secret_key, captchaResponse));
+            var json = wc.DownloadString(string.Format("{0}?secret={1}&response={2}", verify_url, secret_key, captchaResponse));
             var j = new JavaScriptSerializer();
             // JavaScriptSerializer matches JSON names case-insensitively, so "success" fills
             // Success.
