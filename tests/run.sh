@@ -23,7 +23,7 @@ for line in 'To: office@sample-practice.example' 'NAME: Ann' 'EMAIL: ann@example
 done
 post "no token" error.html 1 "${form[@]}" -d name=Ann -d message=Hello
 post "reused token" error.html 1 "${form[@]}" -d name=Ann -d message=Hello -d g-recaptcha-response=t1
-post "blank name" 'error.html?e=ESM' 1 "${form[@]}" -d 'name=+' -d message=Hello -d g-recaptcha-response=t2
+post "blank name" error.html 1 "${form[@]}" -d 'name=+' -d message=Hello -d g-recaptcha-response=t2
 post "no message" 'error.html?e=ESM' 1 "${form[@]}" -d name=Ann -d g-recaptcha-response=t3
 pkill -f 'aiosmtpd -n'
 post "mail server down" 'error.html?e=ESM' 1 "${form[@]}" -d name=Ann -d message=Hello -d g-recaptcha-response=t4

@@ -50,7 +50,8 @@ namespace WebUI.Classes
                 // visitor to the error page. Whitespace-only input counts as empty.
                 if(string.IsNullOrEmpty(name.Trim()) || string.IsNullOrEmpty(email.Trim()) || string.IsNullOrEmpty(message.Trim()))
                 {
-                    Response.Redirect("./error.html");
+                    Response.Redirect("./error.html", false);
+                    return;
                 }
 
                 string fromEmail = "WEB-SUBMISSION@sample-practice.example";
