@@ -71,13 +71,17 @@ namespace WebUI.Classes
 
                 // The MailMessage constructor throws if MailSubmissionsTo is empty or is not a
                 // valid address, which also leads to the error page.
-                MailMessage mail = new MailMessage(fromEmail, toEmail, subject, body);
-                String smtp_server = ConfigurationManager.AppSettings["smtp_server"];
-                String smtp_login = ConfigurationManager.AppSettings["smtp_login"];
-                String smtp_password = ConfigurationManager.AppSettings["smtp_password"];
-                SmtpClient client = new SmtpClient(smtp_server);
-                client.Credentials = new NetworkCredential(smtp_login, smtp_password);
-                client.Send(mail);
+                using (MailMessage mail = new MailMessage(fromEmail, toEmail, subject, body))
+                {
+                    String smtp_server = ConfigurationManager.AppSettings["smtp_server"];
+                    String smtp_login = ConfigurationManager.AppSettings["smtp_login"];
+                    String smtp_password = ConfigurationManager.AppSettings["smtp_password"];
+                    using (SmtpClient client = new SmtpClient(smtp_server))
+                    {
+                        client.Credentials = new NetworkCredential(smtp_login, smtp_password);
+                        client.Send(mail);
+                    }
+                }
 
             }
             catch (Exception)
